@@ -1,0 +1,192 @@
+using Microsoft.Phone.Controls;
+using ReorderListBox;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using Windows.Storage;
+using Windows.Storage.Streams;
+using DevProgram;
+
+
+namespace CustomPFD_RegistryEditor
+{
+    public partial class ReorderSettings : PhoneApplicationPage
+    {
+
+        #region Settings_Options
+
+        public List<SettingOption> setop = new List<SettingOption>();
+        public List<string> testliststring = new List<string>();
+        public ObservableCollection<SettingOption> setopc;
+        public ObservableCollection<SettingOption> setopcX;
+        
+        #endregion
+        
+        public ReorderSettings()
+        {
+            InitializeComponent();
+
+            #region HKLM_items
+
+            RegistryValue regSection;
+            RegistryValue regDynamicSection;
+            RegistryValue regItem;
+
+            uint tmpu_L1 = 0;
+            string tmps_L1 = "";
+
+            uint tmpu_L3 = 0;
+            string tmps_L3 = "";
+
+            DevProgram.ValueInfo[] niceOne;
+            DevProgramReg.GetValues(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings\{01608162-D728-4009-BDA4-3DB8585E577D}\SecureItems", out niceOne);
+            if (niceOne != null)
+            {
+                for (int i_L1 = 0; i_L1 < niceOne.Length; i_L1++)
+                {
+                    DevProgramReg.ReadDWORD(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings\{01608162-D728-4009-BDA4-3DB8585E577D}\SecureItems", niceOne[i_L1].Name, out tmpu_L1);
+                    // The default ("") value of each group's own key is read as its display name.
+                    DevProgramReg.ReadString(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + niceOne[i_L1].Name, "", out tmps_L1);
+                    setop.Add(new SettingOption { guid = niceOne[i_L1].Name, name = tmps_L1, position = tmpu_L1, status = 0, type = "head" });
+
+                    DevProgram.ValueInfo[] niceTwo;
+                    DevProgramReg.GetValues(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + niceOne[i_L1].Name + @"\SecureItems", out niceTwo);
+                    if (niceTwo != null)
+                    {
+                        for (int i_L3 = 0; i_L3 < niceTwo.Length; i_L3++)
+                        {
+                            DevProgramReg.ReadDWORD(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + niceOne[i_L1].Name + @"\SecureItems", niceTwo[i_L3].Name, out tmpu_L3);
+                            DevProgramReg.ReadString(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + niceTwo[i_L3].Name, "", out tmps_L3);
+                            // Children sort just after their group: group at position 3 with its
+                            // second child (i_L3 = 1) gives 3 + 0.0001 + 0.0001 = 3.0002. This
+                            // assumes fewer than 10000 children per group, else a child would pass
+                            // the next group's position.
+                            setop.Add(new SettingOption { guid = niceTwo[i_L3].Name, name = tmps_L3, position = tmpu_L1 + (double)i_L3 * 0.0001 + 0.0001, status = 0, type = "item" });
+                            testliststring.Add(niceTwo[i_L3].Name);
+                        }
+                    }
+                }
+            }
+
+            //End HKLM
+            #endregion
+
+            var sortedsetop = setop.OrderBy(x => x.position).ToList();
+
+            // The list order becomes top-level groups by their stored position, each directly
+            // followed by its own entries, which gotoSave relies on to attach entries to the
+            // preceding group.
+            setop = sortedsetop;
+
+            ObservableCollection<SettingOption> tmp_setopcX = new ObservableCollection<SettingOption>(setop);
+
+            mainsettingpage.DataContext = tmp_setopcX;
+        }
+
+        public void test()
+        {
+            setopcX = new ObservableCollection<SettingOption>();
+            string[] niceOne;
+            DevProgramReg.GetSubKeyNames(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings", out niceOne);
+            foreach (string titem in niceOne)
+            {
+                // Keeps only brace-containing subkey names not already loaded as entries in the
+                // constructor, so testliststring must be filled first.
+                if (titem.Contains("{") && testliststring.IndexOf(titem) < 0)
+                {
+                   string guidName;
+
+                   DevProgramReg.ReadString(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + titem, "", out guidName);
+
+                   setopcX.Add(new SettingOption() { guid = titem, name = guidName, position = 0, status = 0, type = "item" });
+                }
+            }
+        }
+
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+            var items = mainsettingpage.ItemsSource;
+        }
+
+        #region Programmes - TopMenu events
+
+        private void gotoSave(object sender, EventArgs e)
+        {
+            uint countHead = 1;
+            // countItem is never reset per group, so entry numbers keep rising across groups
+            // (first group's entries 1..n, next group's continue from n+1); only their relative
+            // order within a group stays consistent.
+            uint countItem = 1;
+            uint errorCount = 0;
+            bool status = true;
+            string cachLIST = "";
+            // Iterates the bound collection, which ReorderListBox rearranges in place, so this
+            // order is the user's dragged order.
+            foreach (SettingOption item in mainsettingpage.ItemsSource)
+            {
+                if(item.type == "head")
+                {
+                    cachLIST = item.guid;
+                    status = DevProgramReg.WriteDWORD(DevProgram.RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings\{01608162-D728-4009-BDA4-3DB8585E577D}\SecureItems", item.guid, countHead);
+                    // The group's SecureItems key is deleted and recreated so only the entries
+                    // listed under this group in the new order remain; only WriteDWORD results
+                    // feed errorCount, so a failed delete or create is not counted.
+                    DevProgramReg.DeleteKey(DevProgram.RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + cachLIST + @"\SecureItems", true);
+                    DevProgramReg.CreateKey(DevProgram.RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + cachLIST + @"\SecureItems");
+                    countHead++;
+                }
+                else
+                {
+                    // cachLIST holds the guid of the last group seen, so an entry is written under
+                    // whichever group precedes it in the dragged order. An entry dragged above
+                    // every group gets an empty cachLIST and is written under
+                    // "SOFTWARE\Microsoft\Settings\\SecureItems".
+                    status = DevProgramReg.WriteDWORD(DevProgram.RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + cachLIST + @"\SecureItems", item.guid, countItem);
+                    countItem++;
+                }
+
+                // status is reassigned for every item, so each failed write is counted once.
+                if (status == false)
+                {
+                    errorCount++;
+                }
+            }
+
+            if(errorCount != 0)
+            {
+                MessageBox.Show("Reorder is complete, but it seems that there was an error, check the settings menu.");
+            }
+            else
+            {
+                MessageBox.Show("Reorder completed with success :D");
+            }
+        }
+
+        private void gotoAdd(object sender, EventArgs e)
+        {
+        }
+
+        private void gotoAbout(object sender, EventArgs e)
+        {
+        }
+
+        #endregion
+
+        private void headerslist_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+        }
+    }
+
+    public class SettingOption
+    {
+        public string guid { get; set; }
+        public string name { get; set; }
+        public double position { get; set; }
+        public int status { get; set; }
+        public string type { get; set; }
+    }
+
+}
