@@ -6,8 +6,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Windows.Storage;
-using Windows.Storage.Streams;
 using DevProgram;
 
 
