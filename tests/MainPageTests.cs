@@ -19,5 +19,22 @@ namespace CustomPFD_RegistryEditor.Tests
             Assert.Equal(new[] { "HKLM", "HKCU", "HKU", "HKCR", "HKCC", "HKCULS", "HKDD", "HKPD" },
                 Find<LongListSelector>("listreg").ItemsSource.Cast<InformationPage.RegTypes>().Select(r => r.name));
         }
+
+        /// <summary>listreg's rows as "name type".</summary>
+        string[] Rows()
+        {
+            return Find<LongListSelector>("listreg").ItemsSource.Cast<InformationPage.RegTypes>().Select(r => r.name + " " + r.type).ToArray();
+        }
+
+        [Fact]
+        public void BrowsingListsAKeysValuesBeforeItsSubkeys()
+        {
+            Start();
+            Do("tap registry", "tap listreg 0");
+            Assert.Equal(@"HKEY_LOCAL_MACHINE\", Find<TextBlock>("regpath_now").Text);
+            Do("tap listreg 0", "tap listreg 1");
+            Assert.Equal(@"HKEY_LOCAL_MACHINE\SOFTWARE\Sample", Find<TextBlock>("regpath_now").Text);
+            Assert.Equal(new[] { " String", "AllTypes Subkey" }, Rows());
+        }
     }
 }
