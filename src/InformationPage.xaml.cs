@@ -32,7 +32,7 @@ namespace CustomPFD_RegistryEditor
         /// Path relative to latesthive, with segments joined by a backslash and no leading one. It
         /// is empty at a hive root.
         /// </summary>
-        public string latestpath;
+        public string latestpath = "";
         public RegistryHive latesthive;
         private RegTypes originalrt;
         /// <summary>
@@ -375,7 +375,7 @@ namespace CustomPFD_RegistryEditor
                     }
                     else
                     {
-                        risultato = DevProgram.DevProgramReg.RenameKey(latesthive, latestpath, reg_key.Text);
+                        risultato = DevProgram.DevProgramReg.RenameKey(latesthive, latestpath + "\\" + originalrt.name, reg_key.Text);
                     }
                 }
                 else
@@ -434,10 +434,10 @@ namespace CustomPFD_RegistryEditor
             }
             else if (reg_type.SelectedIndex == 4)
             {
-                // The text is read as Base64, e.g. "AQI=" gives {0x01, 0x02}. Invalid text throws
-                // FormatException.
-                byte[] bb = Convert.FromBase64String(reg_value.Text);
-                DevProgram.DevProgramReg.WriteBinary(latesthive, latestpath, reg_key.Text, bb);
+                // The text is read as hex pairs, as val_select shows it, e.g. "0102" gives
+                // {0x01, 0x02}. Invalid text throws FormatException.
+                byte[] bb = Convert.FromHexString(reg_value.Text);
+                risultato = DevProgram.DevProgramReg.WriteBinary(latesthive, latestpath, reg_key.Text, bb);
                 if (risultato == false && isrpc != 0)
                 {
                     uint latest = hiveForPfd(latesthive);
@@ -451,7 +451,7 @@ namespace CustomPFD_RegistryEditor
             else if (reg_type.SelectedIndex == 5)
             {
                 string[] strin = reg_value.Text.Split('\n');
-                DevProgram.DevProgramReg.WriteMultiString(latesthive, latestpath, reg_key.Text, strin);
+                risultato = DevProgram.DevProgramReg.WriteMultiString(latesthive, latestpath, reg_key.Text, strin);
                 if (risultato == false && isrpc != 0)
                 {
                     uint latest = hiveForPfd(latesthive);
@@ -673,7 +673,7 @@ namespace CustomPFD_RegistryEditor
                 case 3: //Subkey
                     {
                         reg_path.Text = latestpath;
-                        reg_key.IsEnabled = false;
+                        reg_key.IsEnabled = true;
                         reg_type.IsEnabled = false;
                         reg_value.IsEnabled = false;
                         reg_send.IsEnabled = true;

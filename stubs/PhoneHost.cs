@@ -156,11 +156,18 @@ namespace PhoneHost
                 {
                     case ToggleSwitch toggle: toggle.IsChecked = toggle.IsChecked != true; break;
                     case Button button: button.RaiseClick(); break;
-                    case LongListSelector list: list.SelectedItem = list.ItemsSource[row]; break;
-                    case ListPicker picker: picker.SelectedIndex = row; break;
+                    case LongListSelector list: if (HasRow(list.ItemsSource, row, what)) list.SelectedItem = list.ItemsSource[row]; break;
+                    case ListPicker picker: if (HasRow(picker.Items, row, what)) picker.SelectedIndex = row; break;
                     default: ((UIElement)target).RaiseTap(); break;
                 }
             }
+        }
+
+        static bool HasRow(IList rows, int row, string what)
+        {
+            if (row >= 0 && row < (rows?.Count ?? 0)) return true;
+            Out.WriteLine(what + " has no row " + row);
+            return false;
         }
 
         /// <summary>hold LIST ROW ITEM: long-presses a row and taps its context menu's item.</summary>

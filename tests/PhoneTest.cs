@@ -33,6 +33,14 @@ namespace CustomPFD_RegistryEditor.Tests
             return output.ToString();
         }
 
+        /// <summary>Runs a command that must end the app without a crash.</summary>
+        protected void Ends(string command)
+        {
+            output.GetStringBuilder().Clear();
+            Assert.False(Phone.Execute(command));
+            Assert.DoesNotContain("[crash]", output.ToString());
+        }
+
         protected T Find<T>(string name)
         {
             return (T)Phone.Page.FindName(name);
