@@ -118,8 +118,9 @@ namespace CustomPFD_RegistryEditor
                     shutimg.IsChecked = false;
                 }
                 
-                //let's read if DIALER BEEP exists
-                r = DevProgramReg.ReadString(RegistryHive.LOCAL_MACHINE, "software\\Microsoft\\Phone\\settings", "continuousdtmfenabled", out s);
+                //let's read if DIALER BEEP is enabled, as the dialer handlers read it back
+                uint dtmf;
+                r = DevProgramReg.ReadDWORD(RegistryHive.LOCAL_MACHINE, "software\\Microsoft\\Phone\\settings", "continuousdtmfenabled", out dtmf) && dtmf == 1;
 
                 if (r)
                 {
@@ -978,7 +979,7 @@ namespace CustomPFD_RegistryEditor
 
                 path = "Software\\microsoft\\mtp";
                 key = "datastore";
-                value = @"c:";
+                value = @"c:\";
                 // rset takes REG_DWORD data as 8 hex digits and REG_BINARY data as hex byte pairs.
                 reg.rset(HKEY_LOCAL_MACHINE, path, key, REG_SZ, value, 0);
 
