@@ -5,17 +5,11 @@ namespace CustomPFD_RegistryEditor
 {
     public partial class App : Application
     {
-        /// <summary>
-        /// The frame that holds the app's pages; it is the root visual.
-        /// </summary>
-        public static PhoneApplicationFrame RootFrame { get; private set; }
-
-        // Constructor
+        // Constructor: the frame that holds the app's pages is the root visual.
         public App()
         {
             InitializeComponent();
-            RootFrame = new PhoneApplicationFrame();
-            RootVisual = RootFrame;
+            RootVisual = new PhoneApplicationFrame();
         }
     }
 }
