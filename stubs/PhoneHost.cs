@@ -173,7 +173,8 @@ namespace PhoneHost
         /// <summary>hold LIST ROW ITEM: long-presses a row and taps its context menu's item.</summary>
         static void Hold(string[] words)
         {
-            LongListSelector list = (LongListSelector)Find(words[0]);
+            object target = Find(words[0]);
+            if (!Usable(target, words[0]) || !(target is LongListSelector list) || !HasRow(list.ItemsSource, int.Parse(words[1]), words[0])) return;
             FrameworkElement row = Row(list.ItemTemplate, list.ItemsSource[int.Parse(words[1])]);
             Descendants(row).Select(ContextMenuService.GetContextMenu).First(m => m != null)
                 .Items.OfType<MenuItem>().First(m => (string)m.Header == words[2]).RaiseClick();
@@ -199,7 +200,9 @@ namespace PhoneHost
         /// <summary>drag LIST FROM TO: moves a row of the bound list to position TO.</summary>
         static void Drag(string[] words)
         {
-            IList items = (IList)((ItemsControl)Find(words[0])).ItemsSource;
+            object target = Find(words[0]);
+            if (!Usable(target, words[0]) || !(target is ItemsControl { ItemsSource: IList items })
+                || !HasRow(items, int.Parse(words[1]), words[0]) || !HasRow(items, int.Parse(words[2]), words[0])) return;
             object item = items[int.Parse(words[1])];
             items.RemoveAt(int.Parse(words[1]));
             items.Insert(int.Parse(words[2]), item);
