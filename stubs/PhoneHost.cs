@@ -201,11 +201,12 @@ namespace PhoneHost
         static void Drag(string[] words)
         {
             object target = Find(words[0]);
+            int from = int.Parse(words[1]), to = int.Parse(words[2]);
             if (!Usable(target, words[0]) || !(target is ItemsControl { ItemsSource: IList items })
-                || !HasRow(items, int.Parse(words[1]), words[0]) || !HasRow(items, int.Parse(words[2]), words[0])) return;
-            object item = items[int.Parse(words[1])];
-            items.RemoveAt(int.Parse(words[1]));
-            items.Insert(int.Parse(words[2]), item);
+                || !HasRow(items, from, words[0]) || !HasRow(items, to, words[0])) return;
+            object item = items[from];
+            items.RemoveAt(from);
+            items.Insert(to, item);
         }
 
         static bool Back()
