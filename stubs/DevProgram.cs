@@ -57,7 +57,7 @@ namespace DevProgram
     {
         static readonly Dictionary<RegistryHive, Key> hives = new Dictionary<RegistryHive, Key>();
 
-        static string[] Segments(string path) { return path.Split('\\', StringSplitOptions.RemoveEmptyEntries); }
+        internal static string[] Segments(string path) { return path.Split('\\', StringSplitOptions.RemoveEmptyEntries); }
 
         /// <summary>The key at path, or null; readOnly where it or a key above it is marked read-only.</summary>
         internal static Key Find(RegistryHive hive, string path, out bool readOnly, out Key parent)
@@ -251,7 +251,7 @@ namespace DevProgram
         {
             Key key = Registry.Find(hive, path, out bool readOnly, out Key parent);
             if (key == null || parent == null || readOnly || (!recursive && key.SubKeys.Count > 0)) return false;
-            return parent.SubKeys.Remove(parent.SubKeys.First(k => k.Value == key).Key);
+            return parent.SubKeys.Remove(Registry.Segments(path)[^1]);
         }
 
         /// <summary>Renames the key at path inside its parent, in the same place among its siblings.</summary>
@@ -259,7 +259,7 @@ namespace DevProgram
         {
             Key key = Registry.Find(hive, path, out bool readOnly, out Key parent);
             if (key == null || parent == null || readOnly || newName.Contains('\\') || parent.SubKeys.ContainsKey(newName)) return false;
-            int index = parent.SubKeys.IndexOf(parent.SubKeys.First(k => k.Value == key).Key);
+            int index = parent.SubKeys.IndexOf(Registry.Segments(path)[^1]);
             parent.SubKeys.RemoveAt(index);
             parent.SubKeys.Insert(index, newName, key);
             return true;

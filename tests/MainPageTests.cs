@@ -25,8 +25,7 @@ namespace CustomPFD_RegistryEditor.Tests
             Assert.Equal(0, Find<Pivot>("mainpivot").SelectedIndex);
             Assert.Equal("RPC Mode", Find<TextBlock>("write_mode").Text);
             Assert.All(new[] { "reg_key", "reg_type", "reg_value", "reg_send" }, name => Assert.False(Find<Control>(name).IsEnabled));
-            Assert.Equal(new[] { "HKLM", "HKCU", "HKU", "HKCR", "HKCC", "HKCULS", "HKDD", "HKPD" },
-                Find<LongListSelector>("listreg").ItemsSource.Cast<InformationPage.RegTypes>().Select(r => r.name));
+            Assert.Equal(new[] { "HKLM", "HKCU", "HKU", "HKCR", "HKCC", "HKCULS", "HKDD", "HKPD" }.Select(hive => hive + " Main hive"), Rows());
         }
 
         /// <summary>listreg's rows as "name type".</summary>
