@@ -211,11 +211,7 @@ namespace CustomPFD_RegistryEditor
 
                 regpath_now.Text = latesthive.ToString() + "\\" + latestpath;
 
-                if (isrpc != 1) { }
-                else
-                {
-                    set_canwrite(DevProgram.DevProgramReg.CanWrite(latesthive, latestpath));
-                }
+                set_canwrite(DevProgram.DevProgramReg.CanWrite(latesthive, latestpath));
             }
             else
             {
@@ -361,6 +357,18 @@ namespace CustomPFD_RegistryEditor
                 MessageBox.Show("Value cannot be empty (only for subkeys)...");
                 return;
             }
+            // A DWORD or QWORD must be a decimal number in its range and binary text hex pairs.
+            try
+            {
+                if (cbs == 1) UInt32.Parse(reg_value.Text);
+                if (cbs == 3) UInt64.Parse(reg_value.Text);
+                if (cbs == 4) Convert.FromHexString(reg_value.Text);
+            }
+            catch (Exception)
+            {
+                MessageBox.Show("That value isn't valid for that format...");
+                return;
+            }
             bool usedpfd = false;
             if (reg_type.SelectedIndex == 0)
             {
@@ -375,7 +383,7 @@ namespace CustomPFD_RegistryEditor
                     }
                     else
                     {
-                        risultato = DevProgram.DevProgramReg.RenameKey(latesthive, latestpath + "\\" + originalrt.name, reg_key.Text);
+                        risultato = DevProgram.DevProgramReg.RenameKey(latesthive, latestpath == "" ? originalrt.name : latestpath + "\\" + originalrt.name, reg_key.Text);
                     }
                 }
                 else
@@ -400,8 +408,7 @@ namespace CustomPFD_RegistryEditor
             }
             else if (reg_type.SelectedIndex == 1)
             {
-                // Parse accepts decimal 0 to 4294967295 and throws on anything else; nothing in
-                // this handler catches it.
+                // Parse accepts decimal 0 to 4294967295; anything else was refused above.
                 risultato = DevProgram.DevProgramReg.WriteDWORD(latesthive, latestpath, reg_key.Text, UInt32.Parse(reg_value.Text));
                 if (risultato == false && isrpc != 0)
                 {
@@ -435,7 +442,7 @@ namespace CustomPFD_RegistryEditor
             else if (reg_type.SelectedIndex == 4)
             {
                 // The text is read as hex pairs, as val_select shows it, e.g. "0102" gives
-                // {0x01, 0x02}. Invalid text throws FormatException.
+                // {0x01, 0x02}. Invalid text was refused above.
                 byte[] bb = Convert.FromHexString(reg_value.Text);
                 risultato = DevProgram.DevProgramReg.WriteBinary(latesthive, latestpath, reg_key.Text, bb);
                 if (risultato == false && isrpc != 0)
@@ -450,14 +457,14 @@ namespace CustomPFD_RegistryEditor
             }
             else if (reg_type.SelectedIndex == 5)
             {
-                string[] strin = reg_value.Text.Split('\n');
+                string[] strin = reg_value.Text.TrimEnd('\n').Split('\n');
                 risultato = DevProgram.DevProgramReg.WriteMultiString(latesthive, latestpath, reg_key.Text, strin);
                 if (risultato == false && isrpc != 0)
                 {
                     uint latest = hiveForPfd(latesthive);
                     if (latest != 1000)
                     {
-                        reg.rset(latest, latestpath, reg_key.Text, REG_BINARY, reg_value.Text, 10);
+                        reg.rset(latest, latestpath, reg_key.Text, REG_MULTI_SZ, reg_value.Text, 0);
                         usedpfd = true;
                     }
                 }
@@ -695,7 +702,7 @@ namespace CustomPFD_RegistryEditor
             }
             if (geturvalues.type == "Subkey")
             {
-                our = DevProgram.DevProgramReg.DeleteKey(latesthive,  latestpath + "\\" + geturvalues.name, true);
+                our = DevProgram.DevProgramReg.DeleteKey(latesthive, latestpath == "" ? geturvalues.name : latestpath + "\\" + geturvalues.name, true);
             }
             else
             {

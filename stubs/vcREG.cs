@@ -16,8 +16,9 @@ namespace vcREG
 
         /// <summary>
         /// Writes a value, making missing keys. Hive codes 0 HKCR, 1 HKLM, 2 HKCU, 5 HKCC; type codes
-        /// 1 REG_SZ (data as it is), 3 REG_BINARY (hex byte pairs), 4 REG_DWORD (8 hex digits) and
-        /// 11 REG_QWORD (16 hex digits). Returns 1 when written, 0 when the service is missing or the
+        /// 1 REG_SZ (data as it is), 3 REG_BINARY (hex byte pairs), 4 REG_DWORD (8 hex digits),
+        /// 7 REG_MULTI_SZ (one string a line; the last new line may be left out) and 11 REG_QWORD
+        /// (16 hex digits). Returns 1 when written, 0 when the service is missing or the
         /// codes or data can't be taken.
         /// </summary>
         public uint rset(uint hive, string path, string name, uint type, string data, uint length)
@@ -35,10 +36,11 @@ namespace vcREG
             object value;
             try
             {
-                byte[] bytes = type == 1 ? null : Convert.FromHexString(data);
+                byte[] bytes = type == 1 || type == 7 ? null : Convert.FromHexString(data);
                 switch (type)
                 {
                     case 1: kind = RegistryValueType.String; value = data; break;
+                    case 7: kind = RegistryValueType.MultiString; value = data.TrimEnd('\n').Split('\n'); break;
                     case 3: kind = RegistryValueType.Binary; value = bytes; break;
                     case 4 when bytes.Length == 4: kind = RegistryValueType.Integer; value = BinaryPrimitives.ReadUInt32BigEndian(bytes); break;
                     case 11 when bytes.Length == 8: kind = RegistryValueType.Long; value = BinaryPrimitives.ReadUInt64BigEndian(bytes); break;

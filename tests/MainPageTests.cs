@@ -110,6 +110,8 @@ namespace CustomPFD_RegistryEditor.Tests
             Assert.Contains("[message] Key cannot be empty...", Do("tap reg_type 0", "tap send"));
             Assert.Contains("[message] Value cannot be empty (only for subkeys)...", Do("tap reg_type 1", "set reg_key N", "tap send"));
             Assert.Contains("[message] That format isn't supported for editing / adding", Do("tap reg_type 6", "set reg_value 1", "tap send"));
+            Assert.Equal(3, Regex.Matches(Do("tap reg_type 1", "set reg_value 4294967296", "tap send", "tap reg_type 3", "set reg_value x", "tap send",
+                "tap reg_type 4", "set reg_value 0a0", "tap send"), @"\[message\] That value isn't valid for that format\.\.\.").Count);
             Assert.Equal(new[] { "Microsoft Subkey", "Sample Subkey" }, Rows());
         }
 
@@ -158,10 +160,11 @@ namespace CustomPFD_RegistryEditor.Tests
                 "tap add", "tap reg_type 2", "set reg_key S", "set reg_value text", "tap send",
                 "tap add", "tap reg_type 1", "set reg_key D", "set reg_value 255", "tap send",
                 "tap add", "tap reg_type 3", "set reg_key Q", "set reg_value 256", "tap send",
-                "tap add", "tap reg_type 4", "set reg_key B", "set reg_value 0aff", "tap send" };
+                "tap add", "tap reg_type 4", "set reg_key B", "set reg_value 0aff", "tap send",
+                "tap add", "tap reg_type 5", "set reg_key M", "set reg_value a\\nb", "tap send" };
             Start(rpc: false);
             Do(ToProtected);
-            Assert.Equal(4, Regex.Matches(Do(writes), @"\[message\] Access denied while writing the key/value").Count);
+            Assert.Equal(5, Regex.Matches(Do(writes), @"\[message\] Access denied while writing the key/value").Count);
             Assert.Equal(new[] { "Locked String", "Inner Subkey" }, Rows());
 
             Start();
@@ -172,6 +175,8 @@ namespace CustomPFD_RegistryEditor.Tests
             Assert.True(DevProgramReg.ReadQWORD(HKLM, @"SYSTEM\Protected", "Q", out ulong q) && q == 256);
             Assert.True(DevProgramReg.ReadBinary(HKLM, @"SYSTEM\Protected", "B", out byte[] b));
             Assert.Equal(new byte[] { 0x0A, 0xFF }, b);
+            Assert.True(DevProgramReg.ReadMultiString(HKLM, @"SYSTEM\Protected", "M", out string[] m));
+            Assert.Equal(new[] { "a", "b" }, m);
         }
 
         [Fact]
