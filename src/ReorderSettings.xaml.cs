@@ -121,6 +121,12 @@ namespace CustomPFD_RegistryEditor
             uint errorCount = 0;
             bool status = true;
             string cachLIST = "";
+            // An entry above every group has no group to be saved under, so nothing is written.
+            if (mainsettingpage.ItemsSource.Cast<SettingOption>().TakeWhile(item => item.type != "head").Any())
+            {
+                MessageBox.Show("An entry can't stay above every group, move it under one...");
+                return;
+            }
             // Iterates the bound collection, which ReorderListBox rearranges in place, so this
             // order is the user's dragged order.
             foreach (SettingOption item in mainsettingpage.ItemsSource)
@@ -139,9 +145,7 @@ namespace CustomPFD_RegistryEditor
                 else
                 {
                     // cachLIST holds the guid of the last group seen, so an entry is written under
-                    // whichever group precedes it in the dragged order. An entry dragged above
-                    // every group gets an empty cachLIST and is written under
-                    // "SOFTWARE\Microsoft\Settings\\SecureItems".
+                    // whichever group precedes it in the dragged order.
                     status = DevProgramReg.WriteDWORD(DevProgram.RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + cachLIST + @"\SecureItems", item.guid, countItem);
                     countItem++;
                 }

@@ -50,6 +50,14 @@ namespace CustomPFD_RegistryEditor.Tests
         }
 
         [Fact]
+        public void SaveRefusesAnEntryAboveEveryGroupAndKeepsIt()
+        {
+            Start();
+            Assert.Equal("[message] An entry can't stay above every group, move it under one...", Do("tap reorder settings", "drag mainsettingpage 1 0", "tap save").Trim());
+            Assert.Equal(new[] { "{9913C935-B42C-44B0-B317-F6DE09D83A54}=1", "{DB735430-DC64-4669-9AEB-91BE9D788966}=2" }, SecureItems(Applications));
+        }
+
+        [Fact]
         public void SaveSaysSoWhenAWriteFails()
         {
             string registry = Path.GetTempFileName();
