@@ -436,10 +436,10 @@ namespace CustomPFD_RegistryEditor
 
                 ValueInfo[] valueInfos;
                 // The first value name found under this SecureItems key is used as the Settings
-                // subkey in the next write.
+                // subkey in the next write, which counts as failed where there is none.
                 keys_written += Convert.ToInt32(DevProgramReg.GetValues(RegistryHive.LOCAL_MACHINE, "SOFTWARE\\Microsoft\\Settings\\{01608162-D728-4009-BDA4-3DB8585E577D}\\SecureItems", out valueInfos));
 
-                keys_written += Convert.ToInt32(DevProgramReg.WriteDWORD(RegistryHive.LOCAL_MACHINE, "Software\\Microsoft\\Settings\\" + valueInfos[0].Name + "\\SecureItems", "{46FEE65F-5F6A-4D4A-B64E-D98FAC0C8674}", 1000));
+                keys_written += Convert.ToInt32(valueInfos != null && valueInfos.Length > 0 && DevProgramReg.WriteDWORD(RegistryHive.LOCAL_MACHINE, "Software\\Microsoft\\Settings\\" + valueInfos[0].Name + "\\SecureItems", "{46FEE65F-5F6A-4D4A-B64E-D98FAC0C8674}", 1000));
                 if (keys_written < 8)
                 {
                     MessageBox.Show("Warning: some optional keys are missing. However, ou can continue normally.");
