@@ -46,7 +46,7 @@ namespace CustomPFD_RegistryEditor
         uint REG_QWORD = 11;
 
         /// <summary>
-        /// Hive numbers passed to rset. They are not RegistryHive values; hiveForPfd does the
+        /// Hive numbers passed to rset. They are not RegistryHive values; hiveForRpc does the
         /// mapping.
         /// </summary>
         uint HKEY_CLASSES_ROOT = 0;
@@ -59,8 +59,7 @@ namespace CustomPFD_RegistryEditor
             // A threshold above the number of types keeps the toolkit ListPicker expanding inline
             // instead of opening its full-screen list.
             reg_type.SetValue(ListPicker.ItemCountThresholdProperty, 100);
-            lumia init = new lumia();
-            isrpc = init.RPC_Init();
+            isrpc = reg.RPC_Init();
             if (isrpc == 0)
             {
                 write_mode.Text = "PfD Mode (Limited)";
@@ -79,7 +78,7 @@ namespace CustomPFD_RegistryEditor
         /// local settings, dyn data, performance data), and callers skip the fallback write when
         /// they get it.
         /// </summary>
-        public uint hiveForPfd(RegistryHive rh)
+        public uint hiveForRpc(RegistryHive rh)
         {
             if(rh == RegistryHive.HKEY_LOCAL_MACHINE)
             {
@@ -220,11 +219,11 @@ namespace CustomPFD_RegistryEditor
                 modalità = 2;
                 impostamod();
                 originalrt = select;
-                bool oko = false;
+                bool readok = false;
                 if (select.type == "Binary")
                 {
                     byte[] bb;
-                    oko = DevProgram.DevProgramReg.ReadBinary(latesthive, latestpath, select.name, out bb);
+                    readok = DevProgram.DevProgramReg.ReadBinary(latesthive, latestpath, select.name, out bb);
                     // Bytes are shown as hex pairs without dashes, e.g. {0x0A, 0xFF} gives "0A-FF"
                     // and then "0AFF".
                     reg_value.Text = BitConverter.ToString(bb).Replace("-", "");
@@ -232,36 +231,36 @@ namespace CustomPFD_RegistryEditor
                 else if (select.type == "String" || select.type == "VariableString")
                 {
                     string strin;
-                    oko = DevProgram.DevProgramReg.ReadString(latesthive, latestpath, select.name, out strin);
+                    readok = DevProgram.DevProgramReg.ReadString(latesthive, latestpath, select.name, out strin);
                     reg_value.Text = strin.ToString();
                 }
                 else if (select.type == "Integer")
                 {
                     uint valori;
-                    oko = DevProgram.DevProgramReg.ReadDWORD(latesthive, latestpath, select.name, out valori);
+                    readok = DevProgram.DevProgramReg.ReadDWORD(latesthive, latestpath, select.name, out valori);
                     reg_value.Text = "" + valori;
                 }
                 else if (select.type == "Long")
                 {
                     UInt64 valul;
-                    oko = DevProgram.DevProgramReg.ReadQWORD(latesthive, latestpath, select.name, out valul);
+                    readok = DevProgram.DevProgramReg.ReadQWORD(latesthive, latestpath, select.name, out valul);
                     reg_value.Text = "" + valul;
                 }
                 else if (select.type == "MultiString")
                 {
                     string[] mstrin;
-                    string ripone = "";
-                    oko = DevProgram.DevProgramReg.ReadMultiString(latesthive, latestpath, select.name, out mstrin);
+                    string joined = "";
+                    readok = DevProgram.DevProgramReg.ReadMultiString(latesthive, latestpath, select.name, out mstrin);
                     // Each entry is followed by "\n", the last one too, e.g. ["a","b"] gives
                     // "a\nb\n".
                     foreach (string str in mstrin)
                     {
-                        ripone = ripone + str + "\n";
+                        joined = joined + str + "\n";
                     }
-                    reg_value.Text = "" + ripone;
+                    reg_value.Text = joined;
                 }
                 // Pivot and fields are filled only after a successful read.
-                if (oko)
+                if (readok)
                 {
                     listreg.SelectedItem = null;
                     mainpivot.SelectedIndex = 2;
@@ -282,36 +281,36 @@ namespace CustomPFD_RegistryEditor
         /// </summary>
         public int typeStringToInt(string type)
         {
-            int our = 0;
+            int index = 0;
             if (type == "Subkey")
             {
-                our = 0;
+                index = 0;
             }
             else if (type == "Integer")
             {
-                our = 1;
+                index = 1;
             }
             else if (type == "String")
             {
-                our = 2;
+                index = 2;
             }
             else if (type == "Long")
             {
-                our = 3;
+                index = 3;
             }
             else if (type == "Binary")
             {
-                our = 4;
+                index = 4;
             }
             else if (type == "MultiString")
             {
-                our = 5;
+                index = 5;
             }
             else
             {
-                our = 6;
+                index = 6;
             }
-            return our;
+            return index;
         }
         /// <summary>
         /// In RPC mode the banner always shows orange "Unknown status", whatever isok says.
@@ -339,7 +338,7 @@ namespace CustomPFD_RegistryEditor
         }
         /// <summary>
         /// Writes through DevProgram first. If that fails and isrpc is not 0, the write is retried
-        /// through rset using the hive code from hiveForPfd.
+        /// through rset using the hive code from hiveForRpc.
         /// </summary>
         private void write_reg(object sender, RoutedEventArgs e)
         {
@@ -369,7 +368,7 @@ namespace CustomPFD_RegistryEditor
                 MessageBox.Show("That value isn't valid for that format...");
                 return;
             }
-            bool usedpfd = false;
+            bool usedrpc = false;
             if (reg_type.SelectedIndex == 0)
             {
                 // Creating or renaming a key is only tried outside RPC mode; in RPC mode it counts
@@ -394,15 +393,15 @@ namespace CustomPFD_RegistryEditor
             else if (reg_type.SelectedIndex == 2)
             {
                 risultato = DevProgram.DevProgramReg.WriteString(latesthive, latestpath, reg_key.Text, reg_value.Text);
-                // usedpfd keeps the access-denied box from showing once the fallback has been
+                // usedrpc keeps the access-denied box from showing once the fallback has been
                 // attempted; rset's own result is not checked.
                 if (risultato == false && isrpc != 0)
                 {
-                    uint latest = hiveForPfd(latesthive);
-                    if (latest != 1000)
+                    uint rpchive = hiveForRpc(latesthive);
+                    if (rpchive != 1000)
                     {
-                        reg.rset(latest, latestpath, reg_key.Text, REG_SZ, reg_value.Text, 0);
-                        usedpfd = true;
+                        reg.rset(rpchive, latestpath, reg_key.Text, REG_SZ, reg_value.Text, 0);
+                        usedrpc = true;
                     }
                 }
             }
@@ -415,11 +414,11 @@ namespace CustomPFD_RegistryEditor
                     uint latestval = UInt32.Parse(reg_value.Text);
                     // rset receives the value as 8 hex digits, e.g. 255 becomes "000000FF".
                     string hexValue = latestval.ToString("X8");
-                    uint latest = hiveForPfd(latesthive);
-                    if (latest != 1000)
+                    uint rpchive = hiveForRpc(latesthive);
+                    if (rpchive != 1000)
                     {
-                        reg.rset(latest, latestpath, reg_key.Text, REG_DWORD, hexValue, 0);
-                        usedpfd = true;
+                        reg.rset(rpchive, latestpath, reg_key.Text, REG_DWORD, hexValue, 0);
+                        usedrpc = true;
                     }
                 }
             }
@@ -431,11 +430,11 @@ namespace CustomPFD_RegistryEditor
                     UInt64 latestval = UInt64.Parse(reg_value.Text);
                     // 16 hex digits, e.g. 255 becomes "00000000000000FF".
                     string hexValue = latestval.ToString("X16");
-                    uint latest = hiveForPfd(latesthive);
-                    if (latest != 1000)
+                    uint rpchive = hiveForRpc(latesthive);
+                    if (rpchive != 1000)
                     {
-                        reg.rset(latest, latestpath, reg_key.Text, REG_QWORD, hexValue, 0);
-                        usedpfd = true;
+                        reg.rset(rpchive, latestpath, reg_key.Text, REG_QWORD, hexValue, 0);
+                        usedrpc = true;
                     }
                 }
             }
@@ -447,11 +446,11 @@ namespace CustomPFD_RegistryEditor
                 risultato = DevProgram.DevProgramReg.WriteBinary(latesthive, latestpath, reg_key.Text, bb);
                 if (risultato == false && isrpc != 0)
                 {
-                    uint latest = hiveForPfd(latesthive);
-                    if (latest != 1000)
+                    uint rpchive = hiveForRpc(latesthive);
+                    if (rpchive != 1000)
                     {
-                        reg.rset(latest, latestpath, reg_key.Text, REG_BINARY, reg_value.Text, (uint)bb.Length);
-                        usedpfd = true;
+                        reg.rset(rpchive, latestpath, reg_key.Text, REG_BINARY, reg_value.Text, (uint)bb.Length);
+                        usedrpc = true;
                     }
                 }
             }
@@ -461,11 +460,11 @@ namespace CustomPFD_RegistryEditor
                 risultato = DevProgram.DevProgramReg.WriteMultiString(latesthive, latestpath, reg_key.Text, strin);
                 if (risultato == false && isrpc != 0)
                 {
-                    uint latest = hiveForPfd(latesthive);
-                    if (latest != 1000)
+                    uint rpchive = hiveForRpc(latesthive);
+                    if (rpchive != 1000)
                     {
-                        reg.rset(latest, latestpath, reg_key.Text, REG_MULTI_SZ, reg_value.Text, 0);
-                        usedpfd = true;
+                        reg.rset(rpchive, latestpath, reg_key.Text, REG_MULTI_SZ, reg_value.Text, 0);
+                        usedrpc = true;
                     }
                 }
             }
@@ -497,7 +496,7 @@ namespace CustomPFD_RegistryEditor
             listreg.ItemsSource = null;
             listreg.ItemsSource = regs;
             // The error shows only when the direct write failed and no fallback was attempted.
-            if (risultato == false && usedpfd == false)
+            if (risultato == false && usedrpc == false)
             {
                 MessageBox.Show("Access denied while writing the key/value");
             }
@@ -691,7 +690,7 @@ namespace CustomPFD_RegistryEditor
         }
         private void delete_reg(object sender, RoutedEventArgs e)
         {
-            bool our = false;
+            bool deleted = false;
             // sender must be a MenuItem whose DataContext is a RegTypes row; otherwise the next
             // line throws NullReferenceException.
             RegTypes geturvalues = (sender as MenuItem).DataContext as RegTypes;
@@ -702,13 +701,13 @@ namespace CustomPFD_RegistryEditor
             }
             if (geturvalues.type == "Subkey")
             {
-                our = DevProgram.DevProgramReg.DeleteKey(latesthive, latestpath == "" ? geturvalues.name : latestpath + "\\" + geturvalues.name, true);
+                deleted = DevProgram.DevProgramReg.DeleteKey(latesthive, latestpath == "" ? geturvalues.name : latestpath + "\\" + geturvalues.name, true);
             }
             else
             {
-                our = DevProgram.DevProgramReg.DeleteValue(latesthive, latestpath, geturvalues.name);
+                deleted = DevProgram.DevProgramReg.DeleteValue(latesthive, latestpath, geturvalues.name);
             }
-            if (our == false)
+            if (deleted == false)
             {
                 MessageBox.Show("An error has occurred during delete key/value");
             }
@@ -722,13 +721,13 @@ namespace CustomPFD_RegistryEditor
             RegTypes geturvalues = (sender as MenuItem).DataContext as RegTypes;
 
             originalrt = geturvalues;
-            bool oko = false;
+            bool readok = false;
             modalità = 2;
             impostamod();
             if (geturvalues.type == "Binary")
             {
                 byte[] bb;
-                oko = DevProgram.DevProgramReg.ReadBinary(latesthive, latestpath, geturvalues.name, out bb);
+                readok = DevProgram.DevProgramReg.ReadBinary(latesthive, latestpath, geturvalues.name, out bb);
                 reg_value.Text = BitConverter.ToString(bb).Replace("-", "");
             }
             else if (geturvalues.type == "Subkey")
@@ -739,39 +738,39 @@ namespace CustomPFD_RegistryEditor
                 {
                     reg_key.IsEnabled = false;
                 }
-                oko = true;
+                readok = true;
                 reg_value.Text = "";
             }
             else if (geturvalues.type == "String" || geturvalues.type == "VariableString")
             {
                 string strin;
-                oko = DevProgram.DevProgramReg.ReadString(latesthive, latestpath, geturvalues.name, out strin);
+                readok = DevProgram.DevProgramReg.ReadString(latesthive, latestpath, geturvalues.name, out strin);
                 reg_value.Text = strin.ToString();
             }
             else if (geturvalues.type == "Integer")
             {
                 uint valori;
-                oko = DevProgram.DevProgramReg.ReadDWORD(latesthive, latestpath, geturvalues.name, out valori);
+                readok = DevProgram.DevProgramReg.ReadDWORD(latesthive, latestpath, geturvalues.name, out valori);
                 reg_value.Text = "" + valori;
             }
             else if (geturvalues.type == "Long")
             {
                 UInt64 valul;
-                oko = DevProgram.DevProgramReg.ReadQWORD(latesthive, latestpath, geturvalues.name, out valul);
+                readok = DevProgram.DevProgramReg.ReadQWORD(latesthive, latestpath, geturvalues.name, out valul);
                 reg_value.Text = "" + valul;
             }
             else if (geturvalues.type == "MultiString")
             {
                 string[] mstrin;
-                string ripone = "";
-                oko = DevProgram.DevProgramReg.ReadMultiString(latesthive, latestpath, geturvalues.name, out mstrin);
+                string joined = "";
+                readok = DevProgram.DevProgramReg.ReadMultiString(latesthive, latestpath, geturvalues.name, out mstrin);
                 foreach (string str in mstrin)
                 {
-                    ripone = ripone + str + "\n";
+                    joined = joined + str + "\n";
                 }
-                reg_value.Text = "" + ripone;
+                reg_value.Text = joined;
             }
-            if (oko)
+            if (readok)
             {
                 listreg.SelectedItem = null;
                 mainpivot.SelectedIndex = 2;
