@@ -39,7 +39,6 @@ namespace CustomPFD_RegistryEditor
         public Tweaks_PFD()
         {
             InitializeComponent();
-            reg = new lumia();
             // The result of RPC_Init is checked by fs_access. Zero means those rset writes are
             // skipped.
             isrpc = reg.RPC_Init();
@@ -336,7 +335,6 @@ namespace CustomPFD_RegistryEditor
 
         private void dialerbeep_Unchecked(object sender, RoutedEventArgs e)
         {
-            bool r = false;
             bool r1 = false;
             uint val = 0;
             try
@@ -360,7 +358,6 @@ namespace CustomPFD_RegistryEditor
 
         private void dialerbeep_Checked(object sender, RoutedEventArgs e)
         {
-            bool r = false;
             bool r1 = false;
             uint val = 1;
             try
@@ -382,7 +379,6 @@ namespace CustomPFD_RegistryEditor
 
         private void enablenavbar_Unchecked(object sender, RoutedEventArgs e)
         {
-            bool r = false;
             bool r1 = false;
             uint val = 0;
             try
@@ -409,7 +405,6 @@ namespace CustomPFD_RegistryEditor
 
         private void enablenavbar_Checked(object sender, RoutedEventArgs e)
         {
-            bool r = false;
             bool r1 = false;
             uint val = 0;
             try
@@ -458,7 +453,6 @@ namespace CustomPFD_RegistryEditor
 
         private void navbars_btn_Click(object sender, RoutedEventArgs e)
         {
-            bool r = false;
             bool r1 = false;
             uint val = 0;
             try
@@ -471,13 +465,13 @@ namespace CustomPFD_RegistryEditor
                 // The subkey is named width x height, such as "480x800". It uses phoneW and phoneH
                 // from the load, or the 800x480 defaults if the logical resolution could not be
                 // read.
-                reg.rset(HKEY_LOCAL_MACHINE, "software\\microsoft\\shell\\navigationbar\\" + phoneW + "x" + phoneH + "", "separatorheight", REG_DWORD, value, 0);
+                reg.rset(HKEY_LOCAL_MACHINE, "software\\microsoft\\shell\\navigationbar\\" + phoneW + "x" + phoneH, "separatorheight", REG_DWORD, value, 0);
             }
             catch (Exception ex)
             {
                 MessageBox.Show("Unexpected error :(");
             }
-            r1 = DevProgramReg.ReadDWORD(RegistryHive.LOCAL_MACHINE, "software\\microsoft\\shell\\navigationbar" + "\\" + phoneW + "x" + phoneH + "", "separatorheight", out val);
+            r1 = DevProgramReg.ReadDWORD(RegistryHive.LOCAL_MACHINE, "software\\microsoft\\shell\\navigationbar\\" + phoneW + "x" + phoneH, "separatorheight", out val);
             if (r1)
             {
                 navbars.Text = val.ToString();
@@ -486,20 +480,19 @@ namespace CustomPFD_RegistryEditor
 
         private void navbarh_btn_Click(object sender, RoutedEventArgs e)
         {
-            bool r = false;
             bool r1 = false;
             uint val = 0;
             try
             {
                 uint val2 = uint.Parse(navbarh.Text);
                 string value = val2.ToString("X8");
-                reg.rset(HKEY_LOCAL_MACHINE, "software\\microsoft\\shell\\navigationbar\\" + phoneW + "x" + phoneH + "", "height", REG_DWORD, value, 0);
+                reg.rset(HKEY_LOCAL_MACHINE, "software\\microsoft\\shell\\navigationbar\\" + phoneW + "x" + phoneH, "height", REG_DWORD, value, 0);
             }
             catch (Exception ex)
             {
                 MessageBox.Show("Unexpected error :(");
             }
-            r1 = DevProgramReg.ReadDWORD(RegistryHive.LOCAL_MACHINE, "software\\microsoft\\shell\\navigationbar" + "\\" + phoneW + "x" + phoneH + "", "height", out val);
+            r1 = DevProgramReg.ReadDWORD(RegistryHive.LOCAL_MACHINE, "software\\microsoft\\shell\\navigationbar\\" + phoneW + "x" + phoneH, "height", out val);
             if (r1)
             {
                 navbarh.Text = val.ToString();
@@ -508,7 +501,6 @@ namespace CustomPFD_RegistryEditor
 
         private void startfliptime_btn_Click(object sender, RoutedEventArgs e)
         {
-            bool r = false;
             bool r1 = false;
             uint val = 0;
             try
@@ -530,7 +522,6 @@ namespace CustomPFD_RegistryEditor
 
         private void vibraintensity_btn_Click(object sender, RoutedEventArgs e)
         {
-            bool r = false;
             bool r1 = false;
             uint val = 0;
             try
@@ -554,7 +545,6 @@ namespace CustomPFD_RegistryEditor
 
         private void vibratiming_btn_Click(object sender, RoutedEventArgs e)
         {
-            bool r = false;
             bool r1 = false;
             uint val = 0;
             try
@@ -576,7 +566,6 @@ namespace CustomPFD_RegistryEditor
 
         private void holdvolumedown_btn_Click(object sender, RoutedEventArgs e)
         {
-            bool r = false;
             bool r1 = false;
             uint val = 0;
             try
@@ -598,7 +587,6 @@ namespace CustomPFD_RegistryEditor
 
         private void holdvolumeup_btn_Click(object sender, RoutedEventArgs e)
         {
-            bool r = false;
             bool r1 = false;
             uint val = 0;
             try
@@ -620,7 +608,6 @@ namespace CustomPFD_RegistryEditor
 
         private void shoutdowntiming_btn_Click(object sender, RoutedEventArgs e)
         {
-            bool r = false;
             bool r1 = false;
             uint val = 0;
             try
@@ -642,7 +629,6 @@ namespace CustomPFD_RegistryEditor
 
         private void cameratiming_btn_Click(object sender, RoutedEventArgs e)
         {
-            bool r = false;
             bool r1 = false;
             uint val = 0;
             try
@@ -664,7 +650,6 @@ namespace CustomPFD_RegistryEditor
 
         private void searchtiming_btn_Click(object sender, RoutedEventArgs e)
         {
-            bool r = false;
             bool r1 = false;
             uint val = 0;
             try
@@ -686,7 +671,6 @@ namespace CustomPFD_RegistryEditor
 
         private void starttiming_btn_Click(object sender, RoutedEventArgs e)
         {
-            bool r = false;
             bool r1 = false;
             uint val = 0;
             try
@@ -708,7 +692,6 @@ namespace CustomPFD_RegistryEditor
 
         private void backtiming_btn_Click(object sender, RoutedEventArgs e)
         {
-            bool r = false;
             bool r1 = false;
             uint val = 0;
             try
@@ -765,13 +748,13 @@ namespace CustomPFD_RegistryEditor
 
         private void phfriname_set(object sender, RoutedEventArgs e)
         {
-            string test = phfriname.Text;
+            string name = phfriname.Text;
             // Empty text is ignored, so these names cannot be cleared to an empty string from this
             // page.
-            if (test == "") { }
+            if (name == "") { }
             else
             {
-                bool r = DevProgramReg.WriteString(RegistryHive.LOCAL_MACHINE, "System\\platform\\devicetargetinginfo", "PhoneFriendlyName", test);
+                bool r = DevProgramReg.WriteString(RegistryHive.LOCAL_MACHINE, "System\\platform\\devicetargetinginfo", "PhoneFriendlyName", name);
 
                 if (!r) { se(); }
             }
@@ -779,11 +762,11 @@ namespace CustomPFD_RegistryEditor
 
         private void phManMod_set(object sender, RoutedEventArgs e)
         {
-            string test = phManMod.Text;
-            if (test == "") { }
+            string name = phManMod.Text;
+            if (name == "") { }
             else
             {
-                bool r = DevProgramReg.WriteString(RegistryHive.LOCAL_MACHINE, "System\\platform\\devicetargetinginfo", "PhoneManufacturerModelName", test);
+                bool r = DevProgramReg.WriteString(RegistryHive.LOCAL_MACHINE, "System\\platform\\devicetargetinginfo", "PhoneManufacturerModelName", name);
 
                 if (!r) { se(); }
             }
@@ -791,11 +774,11 @@ namespace CustomPFD_RegistryEditor
 
         private void phManNam_set(object sender, RoutedEventArgs e)
         {
-            string test = phManNam.Text;
-            if (test == "") { }
+            string name = phManNam.Text;
+            if (name == "") { }
             else
             {
-                bool r = DevProgramReg.WriteString(RegistryHive.LOCAL_MACHINE, "System\\platform\\devicetargetinginfo", "PhoneManufacturer", test);
+                bool r = DevProgramReg.WriteString(RegistryHive.LOCAL_MACHINE, "System\\platform\\devicetargetinginfo", "PhoneManufacturer", name);
 
                 if (!r) { se(); }
             }
@@ -803,11 +786,11 @@ namespace CustomPFD_RegistryEditor
 
         private void phOpName_set(object sender, RoutedEventArgs e)
         {
-            string test = phOpName.Text;
-            if (test == "") { }
+            string name = phOpName.Text;
+            if (name == "") { }
             else
             {
-                bool r = DevProgramReg.WriteString(RegistryHive.LOCAL_MACHINE, "System\\platform\\devicetargetinginfo", "PhoneMobileOperatorName", test);
+                bool r = DevProgramReg.WriteString(RegistryHive.LOCAL_MACHINE, "System\\platform\\devicetargetinginfo", "PhoneMobileOperatorName", name);
                 if (!r) { se(); }
             }
         }
@@ -1065,9 +1048,8 @@ namespace CustomPFD_RegistryEditor
                     return;
                 }
 
-                System.Windows.Media.Color newColor = new System.Windows.Media.Color();
                 // Alpha is fixed at 255, to match the FF that accent1_btn_set writes.
-                newColor = System.Windows.Media.Color.FromArgb(255, a, b, c);
+                System.Windows.Media.Color newColor = System.Windows.Media.Color.FromArgb(255, a, b, c);
                 colorpicker.Color = newColor;
             }
         }
