@@ -17,7 +17,7 @@ namespace CustomPFD_RegistryEditor
         #region Settings_Options
 
         public List<SettingOption> setop = new List<SettingOption>();
-        public List<string> testliststring = new List<string>();
+        public List<string> listedguids = new List<string>();
         public ObservableCollection<SettingOption> setopc;
         public ObservableCollection<SettingOption> setopcX;
         
@@ -29,41 +29,37 @@ namespace CustomPFD_RegistryEditor
 
             #region HKLM_items
 
-            RegistryValue regSection;
-            RegistryValue regDynamicSection;
-            RegistryValue regItem;
+            uint groupposition = 0;
+            string groupname = "";
 
-            uint tmpu_L1 = 0;
-            string tmps_L1 = "";
+            uint entryposition = 0;
+            string entryname = "";
 
-            uint tmpu_L3 = 0;
-            string tmps_L3 = "";
-
-            DevProgram.ValueInfo[] niceOne;
-            DevProgramReg.GetValues(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings\{01608162-D728-4009-BDA4-3DB8585E577D}\SecureItems", out niceOne);
-            if (niceOne != null)
+            DevProgram.ValueInfo[] groups;
+            DevProgramReg.GetValues(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings\{01608162-D728-4009-BDA4-3DB8585E577D}\SecureItems", out groups);
+            if (groups != null)
             {
-                for (int i_L1 = 0; i_L1 < niceOne.Length; i_L1++)
+                for (int i = 0; i < groups.Length; i++)
                 {
-                    DevProgramReg.ReadDWORD(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings\{01608162-D728-4009-BDA4-3DB8585E577D}\SecureItems", niceOne[i_L1].Name, out tmpu_L1);
+                    DevProgramReg.ReadDWORD(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings\{01608162-D728-4009-BDA4-3DB8585E577D}\SecureItems", groups[i].Name, out groupposition);
                     // The default ("") value of each group's own key is read as its display name.
-                    DevProgramReg.ReadString(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + niceOne[i_L1].Name, "", out tmps_L1);
-                    setop.Add(new SettingOption { guid = niceOne[i_L1].Name, name = tmps_L1, position = tmpu_L1, status = 0, type = "head" });
+                    DevProgramReg.ReadString(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + groups[i].Name, "", out groupname);
+                    setop.Add(new SettingOption { guid = groups[i].Name, name = groupname, position = groupposition, status = 0, type = "head" });
 
-                    DevProgram.ValueInfo[] niceTwo;
-                    DevProgramReg.GetValues(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + niceOne[i_L1].Name + @"\SecureItems", out niceTwo);
-                    if (niceTwo != null)
+                    DevProgram.ValueInfo[] entries;
+                    DevProgramReg.GetValues(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + groups[i].Name + @"\SecureItems", out entries);
+                    if (entries != null)
                     {
-                        for (int i_L3 = 0; i_L3 < niceTwo.Length; i_L3++)
+                        for (int j = 0; j < entries.Length; j++)
                         {
-                            DevProgramReg.ReadDWORD(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + niceOne[i_L1].Name + @"\SecureItems", niceTwo[i_L3].Name, out tmpu_L3);
-                            DevProgramReg.ReadString(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + niceTwo[i_L3].Name, "", out tmps_L3);
+                            DevProgramReg.ReadDWORD(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + groups[i].Name + @"\SecureItems", entries[j].Name, out entryposition);
+                            DevProgramReg.ReadString(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + entries[j].Name, "", out entryname);
                             // Children sort just after their group: group at position 3 with its
-                            // second child (i_L3 = 1) gives 3 + 0.0001 + 0.0001 = 3.0002. This
+                            // second child (j = 1) gives 3 + 0.0001 + 0.0001 = 3.0002. This
                             // assumes fewer than 10000 children per group, else a child would pass
                             // the next group's position.
-                            setop.Add(new SettingOption { guid = niceTwo[i_L3].Name, name = tmps_L3, position = tmpu_L1 + (double)i_L3 * 0.0001 + 0.0001, status = 0, type = "item" });
-                            testliststring.Add(niceTwo[i_L3].Name);
+                            setop.Add(new SettingOption { guid = entries[j].Name, name = entryname, position = groupposition + j * 0.0001 + 0.0001, status = 0, type = "item" });
+                            listedguids.Add(entries[j].Name);
                         }
                     }
                 }
@@ -72,28 +68,24 @@ namespace CustomPFD_RegistryEditor
             //End HKLM
             #endregion
 
-            var sortedsetop = setop.OrderBy(x => x.position).ToList();
-
             // The list order becomes top-level groups by their stored position, each directly
             // followed by its own entries, which gotoSave relies on to attach entries to the
             // preceding group.
-            setop = sortedsetop;
+            setop = setop.OrderBy(x => x.position).ToList();
 
-            ObservableCollection<SettingOption> tmp_setopcX = new ObservableCollection<SettingOption>(setop);
-
-            mainsettingpage.DataContext = tmp_setopcX;
+            mainsettingpage.DataContext = new ObservableCollection<SettingOption>(setop);
         }
 
-        public void test()
+        public void findunlisted()
         {
             setopcX = new ObservableCollection<SettingOption>();
-            string[] niceOne;
-            DevProgramReg.GetSubKeyNames(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings", out niceOne);
-            foreach (string titem in niceOne)
+            string[] subkeys;
+            DevProgramReg.GetSubKeyNames(RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings", out subkeys);
+            foreach (string titem in subkeys)
             {
                 // Keeps only brace-containing subkey names not already loaded as entries in the
-                // constructor, so testliststring must be filled first.
-                if (titem.Contains("{") && testliststring.IndexOf(titem) < 0)
+                // constructor, so listedguids must be filled first.
+                if (titem.Contains("{") && listedguids.IndexOf(titem) < 0)
                 {
                    string guidName;
 
@@ -120,7 +112,7 @@ namespace CustomPFD_RegistryEditor
             uint countItem = 1;
             uint errorCount = 0;
             bool status = true;
-            string cachLIST = "";
+            string groupguid = "";
             // An entry above every group has no group to be saved under, so nothing is written.
             if (mainsettingpage.ItemsSource.Cast<SettingOption>().TakeWhile(item => item.type != "head").Any())
             {
@@ -133,20 +125,20 @@ namespace CustomPFD_RegistryEditor
             {
                 if(item.type == "head")
                 {
-                    cachLIST = item.guid;
+                    groupguid = item.guid;
                     status = DevProgramReg.WriteDWORD(DevProgram.RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings\{01608162-D728-4009-BDA4-3DB8585E577D}\SecureItems", item.guid, countHead);
                     // The group's SecureItems key is deleted and recreated so only the entries
                     // listed under this group in the new order remain; only WriteDWORD results
                     // feed errorCount, so a failed delete or create is not counted.
-                    DevProgramReg.DeleteKey(DevProgram.RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + cachLIST + @"\SecureItems", true);
-                    DevProgramReg.CreateKey(DevProgram.RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + cachLIST + @"\SecureItems");
+                    DevProgramReg.DeleteKey(DevProgram.RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + groupguid + @"\SecureItems", true);
+                    DevProgramReg.CreateKey(DevProgram.RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + groupguid + @"\SecureItems");
                     countHead++;
                 }
                 else
                 {
-                    // cachLIST holds the guid of the last group seen, so an entry is written under
+                    // groupguid holds the guid of the last group seen, so an entry is written under
                     // whichever group precedes it in the dragged order.
-                    status = DevProgramReg.WriteDWORD(DevProgram.RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + cachLIST + @"\SecureItems", item.guid, countItem);
+                    status = DevProgramReg.WriteDWORD(DevProgram.RegistryHive.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Settings" + @"\" + groupguid + @"\SecureItems", item.guid, countItem);
                     countItem++;
                 }
 
